@@ -3,22 +3,22 @@ using UnityEngine;
 public class Tramp : MonoBehaviour {
 
     Transform bounceBox;
-    Animator nA;
+    Animator bounceAnim;
 	// Use this for initialization
 	void Start () {
         bounceBox = transform.GetChild(0);
-        nA = gameObject.GetComponent<Animator>();
+        bounceAnim = gameObject.GetComponent<Animator>();
 	}
 	
 	// Update is called once per frame
 	void Update () {
         if (transform.childCount > 2)
         {
-            nA.Play("Bounce");
-            Transform bounceObj =  transform.GetChild(transform.childCount - 1).GetComponent<Transform>();
+            bounceAnim.Play("Bounce");
+            Transform bounceObj =  transform.GetChild(transform.childCount - 1);
             
-            bounceObj.SetParent(bounceBox.transform);
-            bounceObj.position = new Vector3(bounceObj.transform.position.x, bounceBox.transform.position.y, bounceObj.transform.position.z);
+            bounceObj.SetParent(bounceBox);
+            bounceObj.position = new Vector3(bounceObj.position.x, bounceBox.position.y, bounceObj.position.z);
         }
 	}
 }
