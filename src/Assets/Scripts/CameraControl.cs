@@ -12,7 +12,7 @@ public class CameraControl : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        float rotationX = Input.GetAxis("Horizontal") * 100F;
+        float rotationX = Input.GetAxis("Horizontal") * rotationSpeed;
 
         rotationX *= Time.deltaTime;
 
