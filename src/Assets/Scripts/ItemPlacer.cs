@@ -124,7 +124,7 @@ public class ItemPlacer : MonoBehaviour {
         {
             if (Physics.Raycast(ray, out hit))
             {
-                placeObj.transform.position = new Vector3(hit.point.x, hit.point.y, hit.point.z);
+                placeObj.transform.position = hit.point;
 
                 lastHit = hit.collider.gameObject;
             }
@@ -389,14 +389,13 @@ public class ItemPlacer : MonoBehaviour {
 
     public string MakeName()
     {
-        string result = string.Empty;
         string[] beginning = new string[] {"Not", "Thinking", "But", "Dreams", "Touched", "Beauty", "Gesturing", "Raging War", "Journey", "Blessings", "Awakened", "Cleansing", "Untitled", "Entitlement", "To Try", "Crying", "Embrace", "Battling", "Struggling"};
         string[] middle = new string[] { "About", "With Respect To", "For", "Without", "Toward", "On", "Questioning", "On", "About", "Without"};
         string[] end = new string[] {"Life", "Blood", "Consumerism", "Gender Lines", "The Future", "Ourselves", "The Universe", "The End Times", "Religion", "My Mind", 
                                      "Myself", "The Artist", "Humanity", "Money", "Controversy", "The Final Moment", "Sexuality", "Time", "Society", "Anything", "Change",
                                     "Consumption", "Fear",};
 
-        result = beginning[Random.Range(0, beginning.Length)] + " " + middle[Random.Range(0, middle.Length)] + " " + end[Random.Range(0, end.Length)] + " (" + System.DateTime.Now.Year + ")";
+        string result = beginning[Random.Range(0, beginning.Length)] + " " + middle[Random.Range(0, middle.Length)] + " " + end[Random.Range(0, end.Length)] + " (" + System.DateTime.Now.Year + ")";
 
         if (sculpture.transform.childCount == 0)
             result = "Portrait of a Lazy Artist (" + System.DateTime.Now.Year + ")";
