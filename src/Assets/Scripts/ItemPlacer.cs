@@ -208,8 +208,8 @@ public class ItemPlacer : MonoBehaviour {
     IEnumerator Erasing()
     {
         isErasing = true;
-        Transform[] demChildren = sculpture.GetComponentsInChildren<Transform>();
-        foreach (Transform child in demChildren)
+        Transform[] children = sculpture.GetComponentsInChildren<Transform>();
+        foreach (Transform child in children)
         {
             if (child != null)
             {
